@@ -1,0 +1,11 @@
+namespace Gvr.Internal {
+  /// Common interface for controller data providers.
+  internal interface IControllerProvider {
+
+    void OnPause();
+
+    void OnResume();
+
+    void ReadState(ControllerState outState);
+  }
+}

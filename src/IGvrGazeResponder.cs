@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// Interface for objects that should have gaze events.
+public interface IGvrGazeResponder {
+  void OnGazeEnter();
+  void OnGazeExit();
+  void OnGazeTrigger();
+}
