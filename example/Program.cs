@@ -164,7 +164,7 @@ public static class Program
     static T Get<T>(this Transform t) => t.GetComponent<T>();
 
     /// <summary>Head (GvrHead) › "Camera" with the gaze parts, the radial and the reticle; returns the camera.</summary>
-    static GameObject BuildCamera(Transform rig)
+    public static GameObject BuildCamera(Transform rig)
     {
         var head = new GameObject("Head", typeof(GvrHead));
         head.transform.SetParent(rig);

@@ -4,7 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Text.Json;
+using System.Text.RegularExpressions;
+using System.Collections.Generic;
 using System.Threading;
 using Microsoft.AspNetCore.Builder;
 using UnityEngine;
@@ -17,7 +20,8 @@ using Xunit;
 /// <summary>A content server on a free loopback port over a folder the test writes, and an empty cache.</summary>
 public sealed class World : IDisposable
 {
-    public readonly string Served = Folder(), Cache = Folder(), Url;
+    static readonly string Root = Path.Combine(Path.GetTempPath(), "portfolio-tests");
+    public readonly string Served = Folder(), Cache = Path.Combine(Folder(), "cache"), Url;
     readonly WebApplication server;
 
     public World()
@@ -29,15 +33,54 @@ public sealed class World : IDisposable
         server = ContentServer.Start("--root", Served, "--urls", Url.TrimEnd('/'));
     }
 
-    static string Folder() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "portfolio-" + Guid.NewGuid())).FullName;
+    static string Folder() => Directory.CreateDirectory(Path.Combine(Root, Guid.NewGuid().ToString())).FullName;
 
     /// <summary>Writes a served file, or a cached one with cache: true; returns its full path.</summary>
-    public string Write(string path, string text, bool cache = false)
+    public string Write(string path, string text, bool cache = false) => Write(path, Encoding.UTF8.GetBytes(text), cache);
+
+    public string Write(string path, byte[] bytes, bool cache = false)
     {
         string full = Path.Combine(cache ? Cache : Served, path);
         Directory.CreateDirectory(Path.GetDirectoryName(full));
-        File.WriteAllText(full, text);
+        File.WriteAllBytes(full, bytes);
         return full;
+    }
+
+    /// <summary>An MP4 of ftyp and moov/mvhd boxes that lasts the given seconds.</summary>
+    public static byte[] Video(int seconds)
+    {
+        // ftyp; moov holding mvhd: version and flags, creation, modification, timescale 1000 and
+        // the duration, then 80 bytes left at zero.
+        return Convert.FromHexString("0000001866747970" + "69736f6d0000020069736f6d6d703431" + "000000746d6f6f76" + "0000006c6d766864"
+            + "000000000000000000000000000003e8" + ((uint)seconds * 1000).ToString("x8") + new string('0', 160));
+    }
+
+    /// <summary>Serves a sparse 1 GiB file: its download lasts long enough to act during it.</summary>
+    public void Huge(string name)
+    {
+        using FileStream file = File.Create(Path.Combine(Served, name));
+        file.SetLength(1L << 30);
+    }
+
+    /// <summary>Serves a catalogue of three categories, Tours with six subcategories, and their videos.</summary>
+    public void Standard()
+    {
+        Write("PortfolioData.txt", Catalogue(1, 1, "Tours:City/Harbour@1,Bay360@1;Old_Town/Fort@1;Three/A@1;Four/B@1;Five/C@1;Six/D@1", "Events:Party/Cake@1", "Shop:Cars/Van@1"));
+        foreach (string name in new[] { "Harbour", "Bay360", "Cake" }) Write(name + ".mp4", Video(10));
+        foreach (string name in new[] { "Tours", "Events", "Shop" }) Write("skin-" + name + ".jpg", name + " skin");
+        Write("Harbour.jpg", "harbour thumbnail");
+    }
+
+    /// <summary>Starts the example on this world; commands are separated by ';'.</summary>
+    public App Start(params string[] settings) => new App(this, settings);
+
+    /// <summary>Runs the example through the commands and returns what it printed.</summary>
+    public App Run(string commands, params string[] settings)
+    {
+        App app = Start(settings);
+        app.Send(commands);
+        app.Finish();
+        return app;
     }
 
     /// <summary>A catalogue: categories "name:sub/video@date,video@date;sub2/…", each skin at skin-name.jpg.</summary>
@@ -85,6 +128,63 @@ public sealed class World : IDisposable
         foreach (GameObject go in Engine.Objects) UnityEngine.Object.Destroy(go);
         server.StopAsync().Wait();
         Directory.Delete(Served, true);
-        Directory.Delete(Cache, true);
+        Directory.Delete(Path.GetDirectoryName(Cache), true);
     }
+}
+
+/// <summary>The example as its own process: one engine world with fresh static state.</summary>
+public sealed class App
+{
+    readonly Process process;
+    readonly StringBuilder output = new StringBuilder();
+    public Shown[] Shows;
+    public string Output => output.ToString();
+
+    public App(World world, string[] settings)
+    {
+        var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+        foreach (string arg in new[] { typeof(Program).Assembly.Location, "--content", world.Url, "--data", world.Cache }.Concat(settings)) info.ArgumentList.Add(arg);
+        process = Process.Start(info);
+        process.OutputDataReceived += (_, line) => { lock (output) output.AppendLine(line.Data); };
+        process.ErrorDataReceived += (_, line) => { };
+        process.BeginOutputReadLine();
+        process.BeginErrorReadLine();
+    }
+
+    public void Send(string commands)
+    {
+        process.StandardInput.WriteLine(commands.Replace(';', '\n'));
+        process.StandardInput.Flush();
+    }
+
+    public void Finish()
+    {
+        process.StandardInput.Close();
+        Assert.True(process.WaitForExit(120000), "the example did not end");
+        process.WaitForExit();
+        Shows = Regex.Split(Output, "^scene ", RegexOptions.Multiline).Skip(1).Select(block => new Shown(block)).ToArray();
+    }
+}
+
+/// <summary>One `show`: the scene and a line per active object, "Name: what is seen at (x, y, z)".</summary>
+public sealed class Shown
+{
+    public readonly string Scene;
+    readonly string[] lines;
+
+    public Shown(string block)
+    {
+        lines = block.Split('\n');
+        Scene = lines[0].Trim();
+    }
+
+    /// <summary>The first line of that name, or null when no such object is active.</summary>
+    public string this[string name] => lines.FirstOrDefault(l => l.StartsWith(name + ": "));
+
+    /// <summary>The first line named child after the line of name, as its icon after a button.</summary>
+    public string After(string name, string child) => lines.SkipWhile(l => !l.StartsWith(name + ": ")).FirstOrDefault(l => l.StartsWith(child + ": "));
+
+    public int Count(string name) => lines.Count(l => l.StartsWith(name + ": "));
+
+    public float X(string name) => float.Parse(Regex.Match(this[name], @" at \((-?[\d.]+),").Groups[1].Value);
 }
