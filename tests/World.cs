@@ -91,7 +91,7 @@ public sealed class World : IDisposable
         primaryCategories = categories.Select(c => c.Split(':')).Select(c => new
         {
             primaryCategoryName = c[0], skinUrl = Url + "skin-" + c[0] + ".jpg", skinDateModified = date, skinIsCurrent = true,
-            subCategories = c[1].Split(';').Select(s => s.Split('/')).Select(s => new
+            subCategories = c[1].Split(';').Select(s => s.Split('/', 2)).Select(s => new
             {
                 subCategoryName = s[0],
                 contents = s[1].Split(',', StringSplitOptions.RemoveEmptyEntries).Select(v => v.Split('@')).Select(v => new
