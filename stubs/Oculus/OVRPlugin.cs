@@ -3,7 +3,7 @@ using UnityEngine;
 
 public static class OVRPlugin
 {
-    public enum PlatformUI { GlobalMenu, ConfirmQuit }
+    public enum PlatformUI { ConfirmQuit }
 
     public static bool ShowUI(PlatformUI ui)
     {

@@ -7,11 +7,11 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, Escape, F }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum TextureFormat { RGB24, RGBA32 }
-    public enum TextAnchor { UpperLeft, MiddleLeft, MiddleCenter }
+    public enum KeyCode { Escape, F }
+    public enum TouchPhase { Began, Moved, Ended }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
+    public enum TextureFormat { RGB24 }
+    public enum TextAnchor { UpperLeft, MiddleCenter }
     public enum CursorLockMode { None, Locked }
 
     public static class Time

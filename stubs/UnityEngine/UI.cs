@@ -11,7 +11,7 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         Material shown;
-        public Material material { get => shown ??= new Material(); set => shown = value; }
+        public Material material => shown ??= new Material();
     }
 
     public class Image : Graphic
