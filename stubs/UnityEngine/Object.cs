@@ -48,8 +48,7 @@ namespace UnityEngine
             go.transform.root.gameObject.keep = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object =>
-            GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+        public static T FindObjectOfType<T>() where T : Object => Engine.Active<T>().FirstOrDefault();
     }
 
     public sealed class GameObject : Object

@@ -74,7 +74,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public static Camera main => GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Camera>().FirstOrDefault(c => c.enabled);
+        public static Camera main => Engine.Active<Camera>().FirstOrDefault(c => c.enabled);
         public Ray ScreenPointToRay(Vector3 position) => new Ray(transform.position, transform.forward);
     }
 
@@ -92,7 +92,7 @@ namespace UnityEngine
         {
             hit = default;
             float best = maxDistance;
-            foreach (BoxCollider box in GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<BoxCollider>().ToArray())
+            foreach (BoxCollider box in Engine.Active<BoxCollider>())
             {
                 if (!box.enabled) continue;
                 Vector3 centre = box.transform.position, half = Vector3.Scale(box.size, box.transform.lossyScale) / 2;
