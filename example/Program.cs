@@ -105,7 +105,7 @@ public static class Program
         foreach (GameObject go in Engine.Objects.Where(g => g.activeInHierarchy))
         {
             var parts = new List<string>();
-            foreach (Component c in go.transform.GetComponents())
+            foreach (Component c in go.GetComponents<Component>())
             {
                 if (c is Collider collider) parts.Add("collider=" + (collider.enabled ? "on" : "off"));
                 else if (c is Behaviour b && !b.enabled) parts.Add("off=" + c.GetType().Name);
@@ -130,9 +130,6 @@ public static class Program
             Console.WriteLine(go.name + ": " + string.Join(" ", parts) + " at " + go.transform.position);
         }
     }
-
-    static IEnumerable<Component> GetComponents(this Transform t) =>
-        (IEnumerable<Component>)typeof(GameObject).GetField("components", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(t.gameObject);
 
     static Sprite Art(string name) => new Sprite { name = name };
 
