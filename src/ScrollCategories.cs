@@ -71,8 +71,8 @@ public class ScrollCategories : MonoBehaviour {
 		float transformChildCount = GetActiveChildCount (scrollGroup.transform);
 		float fullSpacing = (spacing + rectWidth) * transformChildCount;
 		
-		// Rounds x so the position compares cleanly with the edge checks.
-		scrollGroup.localPosition =	new Vector3(Mathf.Round(scrollGroup.localPosition.x), scrollGroup.localPosition.y, scrollGroup.localPosition.z);
+		// A newly set row starts at its left edge.
+		scrollGroup.localPosition =	new Vector3(0, scrollGroup.localPosition.y, scrollGroup.localPosition.z);
 		
 		scrollGroup.sizeDelta = new Vector2 (fullSpacing , 100);
 		float scrollWidth = scrollGroup.rect.width;

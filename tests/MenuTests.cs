@@ -46,7 +46,7 @@ public class MenuTests
     {
         using var world = new World();
         world.Standard();
-        App app = world.Run("wait 1;click Forward;wait 0.5;click Forward;wait 0.5;show;click Forward;gaze Back;wait 2.5;click Back;wait 0.5;show");
+        App app = world.Run("wait 1;click Forward;wait 0.5;click Forward;wait 0.5;show;click Forward;gaze Back;wait 2.5;click Back;wait 0.5;show;click Forward;wait 0.5;click Forward;wait 0.5;click buttonEvents;wait 0.5;show;click buttonTours;wait 0.5;show");
         Shown end = app.Shows[0], start = app.Shows[1];
 
         Assert.Equal(start.X("SubStrip") - 1.82f, end.X("SubStrip"), 2);
@@ -57,6 +57,12 @@ public class MenuTests
         Assert.Contains("button=Disabled", start["Back"]);
         Assert.Contains("collider=on", start["Sub0"]);
         Assert.Contains("collider=off", start["Sub4"]);
+        foreach (Shown chosen in new[] { app.Shows[2], app.Shows[3] })
+        {
+            Assert.Equal(start.X("SubStrip"), chosen.X("SubStrip"), 2);
+            Assert.Contains("button=Disabled", chosen["Back"]);
+            Assert.Contains("collider=on", chosen["Sub0"]);
+        }
     }
 
     [Fact]
