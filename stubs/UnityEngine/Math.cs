@@ -112,7 +112,6 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public static float Round(float f) => (float)Math.Round(f);
         public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static float Clamp01(float f) => Math.Clamp(f, 0, 1);
     }
