@@ -46,8 +46,8 @@ public class ActionMenu : MonoBehaviour
 	/// </summary>
 	public IEnumerator ShowDownload()
 	{
-		// Subscribed on each download start and never removed, so repeated downloads add more
-		// handlers.
+		// Removed first, so repeated downloads keep a single handler.
+		downloadManager.onVideoDownloadComplete -= HandleDownloadComplete;
 		downloadManager.onVideoDownloadComplete += HandleDownloadComplete;
 		isDownloading = true;
 		statusText.text = "Downloading";

@@ -88,10 +88,10 @@ public class ActionPlayDownload : MonoBehaviour, IPointerEnterHandler, IPointerE
 		//Handle paths if video is not available and not downloading
 		if (!actionMenu.isDownloading && !actionMenu.ContentIsReady())
 		{ 
-			StartCoroutine (downloadManger.DownloadVideo (AppData.Instance.selectedContent));
-			// Started after the download so the progress loop and the completion event are wired
-			// up in the same frame.
+			// Started before the download, so the completion event is wired up even when the
+			// download ends at once.
 			StartCoroutine (actionMenu.ShowDownload ());
+			StartCoroutine (downloadManger.DownloadVideo (AppData.Instance.selectedContent));
 			actionMenu.SetMenu ();
 		}
 	}

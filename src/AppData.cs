@@ -132,6 +132,7 @@ public class AppData : MonoBehaviour
             DontDestroyOnLoad(gameObject);
         } else {
             Destroy(gameObject);
+            return;
         }
 
         // Ends with "/" so file and folder names can be appended directly.
@@ -178,11 +179,13 @@ public class AppData : MonoBehaviour
             }
         }
 
-        currentData = GetMasterData(currentInfo);
+        // With nothing loaded (first launch offline, or the download failed) the catalogue is empty
+        // and not saved, so the next launch fetches it again.
+        currentData = currentInfo != null ? GetMasterData(currentInfo) : new MasterData(0, 0, new PrimaryCategory[0]);
         MasterData newData = null;
 
         // On first run, whatever was loaded is written so the next launch has a local copy.
-        if (!File.Exists(localPath + "PortfolioData.txt")) {
+        if (!File.Exists(localPath + "PortfolioData.txt") && currentInfo != null) {
             SaveDataToFile(currentData);
         }
         
@@ -208,7 +211,12 @@ public class AppData : MonoBehaviour
         }
 
         isInitialized = true;
-        StartCoroutine(LoadBackgroundTextures(currentData.primaryCategories, 0));
+        mainBackgrounds = new Texture2D[currentData.primaryCategories.Length];
+        // LoadBackgroundTextures indexes categories[0] straight away, so an empty list must not
+        // start it.
+        if (currentData.primaryCategories.Length != 0) {
+            StartCoroutine(LoadBackgroundTextures(currentData.primaryCategories, 0));
+        }
     }
 
     /// <summary>
@@ -266,22 +274,25 @@ public class AppData : MonoBehaviour
 
     /// <summary>
     /// Returns newData and deletes cached files on disk as a side effect. Primary categories are
-    /// compared by index here, so oldData must list at least as many of them, in the same order.
+    /// matched by name; one that only newData lists has no cached files to compare.
     /// </summary>
     public MasterData UpdatedData(MasterData oldData, MasterData newData)
     {
         //check existing subCategories and contents
         for (int i = 0; i < newData.primaryCategories.Length; i++)
         {
+            PrimaryCategory oldCategory = Array.Find(oldData.primaryCategories, x => x.primaryCategoryName == newData.primaryCategories[i].primaryCategoryName);
+            if (oldCategory == null)
+                continue;
             for (int j = 0; j < newData.primaryCategories[i].subCategories.Length; j++)
             {
                 SubCategory nSubCat = newData.primaryCategories[i].subCategories[j];
 
                 //check if what's on the current is still new
-                if (Array.Exists(oldData.primaryCategories[i].subCategories, x => x.subCategoryName == nSubCat.subCategoryName))
+                if (Array.Exists(oldCategory.subCategories, x => x.subCategoryName == nSubCat.subCategoryName))
                 {                    
                     //get old sub category
-                    SubCategory oldSubCat = Array.Find(oldData.primaryCategories[i].subCategories, x => x.subCategoryName == nSubCat.subCategoryName);
+                    SubCategory oldSubCat = Array.Find(oldCategory.subCategories, x => x.subCategoryName == nSubCat.subCategoryName);
                     //check for updated contents
                     for (int k = 0; k < nSubCat.contents.Length; k++)
                     {
@@ -323,7 +334,7 @@ public class AppData : MonoBehaviour
                         if (!Array.Exists(nSubCat.contents, x => x.videoName == oldSubCat.contents[p].videoName))
                         {
                             Debug.Log("Found obsolete content: " + oldSubCat.contents[p].videoName);
-                            string old_path = localPath + oldData.primaryCategories[i].primaryCategoryName + "/" + oldSubCat.subCategoryName + "/" + oldSubCat.contents[p].videoName + ".mp4";
+                            string old_path = localPath + oldCategory.primaryCategoryName + "/" + oldSubCat.subCategoryName + "/" + oldSubCat.contents[p].videoName + ".mp4";
                             Debug.Log("removing old file: " + old_path);
                             if (IsInsideLocalPath(old_path) && File.Exists(old_path))
                             {
@@ -338,13 +349,13 @@ public class AppData : MonoBehaviour
                 }
 
                 //check for category that were removed
-                for (int k = 0; k < oldData.primaryCategories[i].subCategories.Length; k++)
+                for (int k = 0; k < oldCategory.subCategories.Length; k++)
                 {
-                    if (!Array.Exists(newData.primaryCategories[i].subCategories, x => x.subCategoryName == oldData.primaryCategories[i].subCategories[k].subCategoryName))
+                    if (!Array.Exists(newData.primaryCategories[i].subCategories, x => x.subCategoryName == oldCategory.subCategories[k].subCategoryName))
                     {
-                        SubCategory obsolete = oldData.primaryCategories[i].subCategories[k];
+                        SubCategory obsolete = oldCategory.subCategories[k];
                         Debug.Log("Found obsolete category: " + obsolete.subCategoryName);
-                        string folder_path = localPath + oldData.primaryCategories[i].primaryCategoryName + "/" + obsolete.subCategoryName;
+                        string folder_path = localPath + oldCategory.primaryCategoryName + "/" + obsolete.subCategoryName;
                         if (IsInsideLocalPath(folder_path) && Directory.Exists(folder_path))
                         {
                             DirectoryInfo di = new DirectoryInfo(folder_path);
@@ -359,8 +370,11 @@ public class AppData : MonoBehaviour
         for (int i = 0; i < newData.primaryCategories.Length; i++)
         {
             int newSkinDateModified = newData.primaryCategories[i].skinDateModified;
-            // Matched by name here, unlike the index matching above.
-            int oldSkinDateModified = Array.Find(oldData.primaryCategories, primaryCategory => primaryCategory.primaryCategoryName == newData.primaryCategories[i].primaryCategoryName).skinDateModified;
+            // Matched by name, as above; a category new in the online data has no cached texture.
+            PrimaryCategory oldCategory = Array.Find(oldData.primaryCategories, primaryCategory => primaryCategory.primaryCategoryName == newData.primaryCategories[i].primaryCategoryName);
+            if (oldCategory == null)
+                continue;
+            int oldSkinDateModified = oldCategory.skinDateModified;
 
             //if checking for skin change
             if (newSkinDateModified > oldSkinDateModified)

@@ -79,9 +79,11 @@ public class DownloadManager : MonoBehaviour {
 			using (WWW www = new WWW (contents [currentThumb].thumbUrl)) {
 
 				yield return www;
-				// A body containing "Failure" is treated as an error response and not written to
-				// disk.
-				if (www.text.Contains ("Failure")) {
+				// A failed request, or a body containing "Failure", is treated as an error response
+				// and not written to disk.
+				if (www.error != null) {
+					Debug.Log ("Error: " + www.error);
+				} else if (www.text.Contains ("Failure")) {
 					Debug.Log ("Error: " + www.text);
 				} else {
 					using (var image = new FileStream (contentDirectory + contents [currentThumb].videoName + ".jpg", FileMode.Create)) {
@@ -121,14 +123,18 @@ public class DownloadManager : MonoBehaviour {
 		string filePath = AppData.Instance.ContentPath ();
 
 		int contentLength = 0;
-		// A rejected path leaves contentLength at 0, so no segments are fetched and completion
-		// still fires.
+		// A rejected path or a failed HEAD request leaves contentLength at 0, so no segments are
+		// fetched and completion still fires.
 		if (IsInsideLocalPath (filePath)) {
 			HttpWebRequest req = (HttpWebRequest) WebRequest.Create(url);
 			req.Method = "HEAD";
-			using (WebResponse resp = req.GetResponse ()) {
-				// A missing or unparsable Content-Length also leaves 0.
-				int.TryParse(resp.Headers.Get("Content-Length"), out contentLength);
+			try {
+				using (WebResponse resp = req.GetResponse ()) {
+					// A missing or unparsable Content-Length also leaves 0.
+					int.TryParse(resp.Headers.Get("Content-Length"), out contentLength);
+				}
+			} catch (WebException e) {
+				Debug.Log (e.Message);
 			}
 		} else {
 			Debug.Log ("Invalid content path: " + filePath);
@@ -149,7 +155,11 @@ public class DownloadManager : MonoBehaviour {
 				}
 
 				if (getSegment.isError) {
+					// A failed segment would leave a gap, so the partial file is removed and the
+					// download ends.
 					Debug.Log (getSegment.error);
+					File.Delete (filePath);
+					break;
 				} else {
 					// Segments are appended, so the file must not exist or be partial before the
 					// first segment.
@@ -195,7 +205,7 @@ public class DownloadManager : MonoBehaviour {
 					chain.ChainPolicy.RevocationFlag = X509RevocationFlag.EntireChain;
 					chain.ChainPolicy.RevocationMode = X509RevocationMode.Online;
 					chain.ChainPolicy.UrlRetrievalTimeout = new TimeSpan (0, 1, 0);
-					chain.ChainPolicy.VerificationFlags = X509VerificationFlags.AllFlags;
+					chain.ChainPolicy.VerificationFlags = X509VerificationFlags.IgnoreEndRevocationUnknown | X509VerificationFlags.IgnoreCertificateAuthorityRevocationUnknown | X509VerificationFlags.IgnoreRootRevocationUnknown;
 					bool chainIsValid = chain.Build ((X509Certificate2)certificate);
 					if (!chainIsValid) {
 						isOk = false;

@@ -29,8 +29,7 @@ public class GenerateMainUI : MonoBehaviour {
 	public GameObject buttonsLayoutGroup;
 	public Sprite defaultThumb;
 	/// <summary>
-	/// Sized for three categories; more primary categories would overflow this array in
-	/// SetPrimaryCategories.
+	/// One button per primary category; SetPrimaryCategories sizes it to the data.
 	/// </summary>
 	public GameObject[] primaryButtons = new GameObject[3];
 	private void Awake () {
@@ -69,7 +68,8 @@ public class GenerateMainUI : MonoBehaviour {
 			mainBackground.material.SetTexture ("_MainTex", AppData.Instance.mainBackgrounds [currentCategory]);
 		} else {
 			// No texture yet: retried when AppData reports a background download, with the
-			// category index it passes.
+			// category index it passes. Removed first so repeated calls subscribe it once.
+			AppData.Instance.onBackgroundTextureDownloadComplete -= SetBackgroundTexture;
 			AppData.Instance.onBackgroundTextureDownloadComplete += SetBackgroundTexture;
 		}
 	}
@@ -96,6 +96,7 @@ public class GenerateMainUI : MonoBehaviour {
 		layoutGroupInstance.childForceExpandHeight = false;
 		layoutGroupInstance.childForceExpandWidth = false;
 
+		primaryButtons = new GameObject[data.primaryCategories.Length];
 		// create the button
 		for (int i = 0; i < data.primaryCategories.Length; i++) {
 			GameObject primaryBtn = new GameObject ("button"+data.primaryCategories [i].primaryCategoryName, typeof (Image), typeof (Button), typeof (SelectPrimaryCategory), typeof (BoxCollider));

@@ -20,7 +20,7 @@ public class RotateView : MonoBehaviour {
 		MyStart ();
 	}
 	
-	void FixedUpdate () {
+	void Update () {
 		//Mouse input
 		if (Input.GetMouseButtonDown (0)) {
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);

@@ -16,7 +16,7 @@ public class RunVideo : MonoBehaviour
     void Awake()
     {
 
-        if (AppData.Instance.selectedContent.is360 == true)
+        if (AppData.Instance.selectedContent != null && AppData.Instance.selectedContent.is360 == true)
         {
             // For 360 video the screen is scaled by -15 on every axis and rotated (0, -90, 180),
             // which inverts it so the video is seen from inside.

@@ -204,16 +204,16 @@ public class ScrollCategories : MonoBehaviour {
 
 			if (childLocalPosX >= negX && childLocalPosX < maxDist) 
 				inBounds = true;
-			// When the row is exactly as wide as the view, everything is visible and scrolling is
+			// When the row is no wider than the view, everything is visible and scrolling is
 			// disabled.
-			if(dist == scrollGroup.sizeDelta.x)
+			if(dist >= scrollGroup.sizeDelta.x)
 					inBounds = true;
 				
 			scrollGroup.GetChild (i).GetComponent<Collider>().enabled = inBounds;
 
 		} 
 
-		if (dist == scrollGroup.sizeDelta.x) 
+		if (dist >= scrollGroup.sizeDelta.x) 
 		{
 			gameObject.GetComponent<Collider>().enabled = false;
 			thisButton.interactable = false;

@@ -100,9 +100,6 @@ public class SelectSecondaryCategory : MonoBehaviour, IPointerExitHandler, IPoin
 		// Selection is refused while a download runs; the action menu pops instead to signal that.
 		if(!DownloadManager.isDownloading)
 		{
-			wasClicked = true;
-			generateMainUI.PlayTick();
-			thisButton.OnPointerDown(new PointerEventData(null));
 			if(AppData.Instance.selectedSubCategory != null)
 			{
 				// The previously selected button is cleared first so that only one button stays
@@ -112,6 +109,9 @@ public class SelectSecondaryCategory : MonoBehaviour, IPointerExitHandler, IPoin
 				generateMainUI.secondaryButtons[ind].GetComponent<SelectSecondaryCategory>().wasClicked = false;
 				generateMainUI.secondaryButtons[ind].GetComponent<SelectSecondaryCategory>().HandleOnOut();
 			}
+			wasClicked = true;
+			generateMainUI.PlayTick();
+			thisButton.OnPointerDown(new PointerEventData(null));
 			AppData.Instance.selectedSubCategory = AppData.Instance.selectedCategory.subCategories[sCategoryIndex];
 			generateMainUI.SetContents(AppData.Instance.selectedSubCategory.contents);
 			generateMainUI.descriptionText.text = string.Empty;

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 /// <summary>
 /// Exit control that fades back to the Main scene.
 /// </summary>
-public class VideoEndButton : MonoBehaviour
+public class VideoEndButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
 {
     public FadeTransition fadeTransition;
 

@@ -48,6 +48,27 @@ public class ActionTests
     }
 
     [Fact]
+    public void AFailedDownloadEndsWithoutAFileAndFreesTheMenu()
+    {
+        using var world = new World();
+        world.Standard();
+        world.Huge("Harbour.mp4");
+        string partial = Path.Combine(world.Cache, "Tours/City/Harbour.mp4");
+        App app = world.Start();
+        app.Send("wait 1;click Sub1;click Tile0;click PlayDownload;wait 0.5;show;click Sub0;click Tile0;click PlayDownload");
+        World.Until(() => File.Exists(partial));
+        File.Delete(Path.Combine(world.Served, "Harbour.mp4"));
+        app.Send("wait 2;show");
+        app.Finish();
+        Shown headFailed = app.Shows[0], segmentFailed = app.Shows[1];
+
+        Assert.Contains("text=\"\"", headFailed["Status"]);
+        Assert.False(File.Exists(partial));
+        Assert.Contains("text=\"\"", segmentFailed["Status"]);
+        Assert.Contains("sprite=download", segmentFailed.After("PlayDownload", "Icon"));
+    }
+
+    [Fact]
     public void DeletingACachedVideoAsksFirst()
     {
         using var world = new World();

@@ -10,8 +10,14 @@ public class CatalogueTests
     public void FirstRunFetchesAndCachesTheCatalogue()
     {
         using var world = new World();
-        world.Write("PortfolioData.txt", world.Catalogue(1, 1, "Tours:City/Harbour@1"));
         AppData app = world.LoadApp();
+        World.Until(() => app.isInitialized);
+        Assert.Empty(app.currentData.primaryCategories);
+        Assert.False(File.Exists(Path.Combine(world.Cache, "PortfolioData.txt")));
+
+        Object.Destroy(app.gameObject);
+        world.Write("PortfolioData.txt", world.Catalogue(1, 1, "Tours:City/Harbour@1"));
+        app = world.LoadApp();
         bool ready = false;
         app.onAppDataReady += () => ready = true;
         World.Until(() => app.isInitialized);
@@ -52,7 +58,7 @@ public class CatalogueTests
     {
         using var world = new World();
         string[] files = CacheOldCatalogue(world);
-        world.Write("PortfolioData.txt", world.Catalogue(2, 1, "Tours:City/Harbour@2"));
+        world.Write("PortfolioData.txt", world.Catalogue(2, 1, "Tours:City/Harbour@2", "Events:Party/Cake@1"));
         AppData app = world.LoadApp();
         World.Until(() => app.mainBackgrounds[0] != null);
 

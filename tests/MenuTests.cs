@@ -26,8 +26,10 @@ public class MenuTests
     {
         using var world = new World();
         world.Standard();
-        App app = world.Run("wait 1;click Sub0;click Tile0;show;gaze buttonEvents;wait 2.6;show");
-        Shown tours = app.Shows[0], events = app.Shows[1];
+        world.Write("PortfolioData.txt", world.Catalogue(1, 1, "Tours:City/Harbour@1;Old_Town/Fort@1;Three/A@1;Four/B@1;Five/C@1", "Events:Party/Cake@1", "Shop:Cars/Van@1", "Sale:Deals/Van@1"));
+        world.Write("skin-Sale.jpg", "Sale skin");
+        App app = world.Run("wait 1;click Sub0;click Tile0;show;gaze buttonEvents;wait 2.6;show;click buttonSale;wait 0.5;show");
+        Shown tours = app.Shows[0], events = app.Shows[1], sale = app.Shows[2];
 
         Assert.Contains("\"Old Town\"", tours.After("Sub1", "Text"));
         Assert.Contains("collider=off", tours["Sub4"]);
@@ -39,6 +41,8 @@ public class MenuTests
         Assert.Contains("text=\"\"", events["Description"]);
         Assert.Null(events["Tile0"]);
         Assert.Contains("button=Disabled", events["Forward"]);
+        Assert.Equal(sale.X("buttonSale"), sale.X("Underline"), 2);
+        Assert.Contains("skin=Sale", sale["Background"]);
     }
 
     [Fact]

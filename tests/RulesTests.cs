@@ -27,7 +27,7 @@ public class RulesTests
     }
 
     [Fact]
-    public void ThumbnailAnswerHoldingFailureIsNotCached()
+    public void ThumbnailAnswerHoldingFailureOrAnErrorIsNotCached()
     {
         using var world = new World();
         world.Standard();
@@ -35,6 +35,7 @@ public class RulesTests
         App app = world.Run("wait 1;click Sub0;wait 0.5;show");
 
         Assert.False(File.Exists(Path.Combine(world.Cache, "Tours/City/Harbour.jpg")));
+        Assert.False(File.Exists(Path.Combine(world.Cache, "Tours/City/Bay360.jpg")));
         Assert.Contains("sprite=default", app.Shows[0]["Tile0"]);
     }
 
@@ -55,7 +56,7 @@ public class RulesTests
     }
 
     [Fact]
-    public void CertificatePolicyRefusesNameMismatchAcceptsUnknownRevocationAndRebuildsOtherErrors()
+    public void CertificatePolicyRefusesNameMismatchAcceptsUnknownRevocationAndRefusesOtherErrors()
     {
         using RSA caKey = RSA.Create(2048), leafKey = RSA.Create(2048), forger = RSA.Create(2048);
         var caRequest = new CertificateRequest("CN=Test CA", caKey, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
@@ -84,7 +85,8 @@ public class RulesTests
         Assert.True(Judge(leaf, unknown, SslPolicyErrors.RemoteCertificateChainErrors));
         X509Chain badSignature = Chain(forged, X509RevocationMode.NoCheck);
         Assert.False(Judge(forged, badSignature, SslPolicyErrors.RemoteCertificateChainErrors));
-        Assert.Equal(X509VerificationFlags.AllFlags, badSignature.ChainPolicy.VerificationFlags);
+        X509Certificate2 selfSigned = leafRequest.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
+        Assert.False(Judge(selfSigned, Chain(selfSigned, X509RevocationMode.NoCheck), SslPolicyErrors.RemoteCertificateChainErrors));
         UnityEngine.Object.Destroy(manager.gameObject);
     }
 
