@@ -13,7 +13,7 @@ public class ActionTests
         world.Huge("Bay360.mp4");
         byte[] video = Enumerable.Range(0, 25 << 20).Select(i => (byte)(i % 251)).ToArray();
         world.Write("Harbour.mp4", video);
-        App app = world.Run("wait 1;click Sub0;click Tile1;click PlayDownload;wait 0.3;show;click Close;click Tile0;gaze PlayDownload;wait 4;show");
+        App app = world.Run("wait 3;click Sub0;click Tile1;click PlayDownload;wait 0.3;show;click Close;click Tile0;gaze PlayDownload;wait 4;show");
         Shown during = app.Shows[0], done = app.Shows[1];
 
         Assert.Contains("text=\"Downloading\"", during["Status"]);
@@ -31,7 +31,7 @@ public class ActionTests
         world.Huge("Harbour.mp4");
         string partial = Path.Combine(world.Cache, "Tours/City/Harbour.mp4");
         App app = world.Start();
-        app.Send("wait 1;click Sub0;click Tile0;click PlayDownload");
+        app.Send("wait 3;click Sub0;click Tile0;click PlayDownload");
         World.Until(() => File.Exists(partial));
         app.Send("click Close;wait 0.5;show");
         World.Until(() => app.Output.Contains("scene Main"));
@@ -55,7 +55,7 @@ public class ActionTests
         world.Huge("Harbour.mp4");
         string partial = Path.Combine(world.Cache, "Tours/City/Harbour.mp4");
         App app = world.Start();
-        app.Send("wait 1;click Sub1;click Tile0;click PlayDownload;wait 0.5;show;click Sub0;click Tile0;click PlayDownload");
+        app.Send("wait 3;click Sub1;click Tile0;click PlayDownload;wait 0.5;show;click Sub0;click Tile0;click PlayDownload");
         World.Until(() => File.Exists(partial));
         File.Delete(Path.Combine(world.Served, "Harbour.mp4"));
         app.Send("wait 2;show");
@@ -74,7 +74,7 @@ public class ActionTests
         using var world = new World();
         world.Standard();
         string video = world.Write("Tours/City/Harbour.mp4", World.Video(10), cache: true);
-        App app = world.Run("wait 1;click Sub0;click Tile0;gaze Delete;wait 2.1;show;click DeleteNo;show;click Delete;gaze DeleteYes;wait 2.1;show");
+        App app = world.Run("wait 3;click Sub0;click Tile0;gaze Delete;wait 2.1;show;click DeleteNo;show;click Delete;gaze DeleteYes;wait 2.1;show");
         Shown asked = app.Shows[0], kept = app.Shows[1], deleted = app.Shows[2];
 
         Assert.Contains("played=OpenConfirmation", asked["DeleteConfirm"]);
@@ -92,7 +92,7 @@ public class ActionTests
         using var world = new World();
         world.Standard();
         world.Write("Tours/City/Harbour.mp4", World.Video(10), cache: true);
-        App app = world.Run("wait 1;click Sub0;click Tile0;gaze Loop;wait 2.1;show;click PlayDownload;wait 1.5;show;click VideoLoop;show;click End;wait 2;click Tile0;show");
+        App app = world.Run("wait 3;click Sub0;click Tile0;gaze Loop;wait 2.1;show;click PlayDownload;wait 1.5;show;click VideoLoop;show;click End;wait 2;click Tile0;show");
         Shown on = app.Shows[0], playing = app.Shows[1], off = app.Shows[2], kept = app.Shows[3];
 
         Assert.Contains("text=\"Loop Video On\"", on["Status"]);

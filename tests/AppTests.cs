@@ -15,7 +15,7 @@ public class AppTests
         using var world = new World();
         world.Standard();
         string video = world.Write("Tours/City/Harbour.mp4", "v", cache: true);
-        App app = world.Run("wait 1;click ClearCache;show;click ClearNo;show;gaze ClearCache;wait 2.1;gaze ClearYes;wait 2.1;wait 1;show");
+        App app = world.Run("wait 3;click ClearCache;show;click ClearNo;show;gaze ClearCache;wait 2.1;gaze ClearYes;wait 2.1;wait 1;show");
 
         Assert.Contains("played=OpenCacheClear", app.Shows[0]["ClearConfirm"]);
         Assert.Null(app.Shows[1]["ClearConfirm"]);
@@ -62,7 +62,7 @@ public class AppTests
     {
         using var world = new World();
         world.Standard();
-        App app = world.Run("wait 1;gaze buttonEvents;wait 1;show;wait 1.5;show;look 0 180;wait 0.1;show");
+        App app = world.Run("wait 3;gaze buttonEvents;wait 1;show;wait 1.5;show;look 0 180;wait 0.1;show");
         Shown filling = app.Shows[0], chosen = app.Shows[1], away = app.Shows[2];
 
         Assert.Matches("fill=0.(4|5)", filling["Radial"]);
@@ -106,8 +106,8 @@ public class AppTests
     {
         using var world = new World();
         world.Standard();
-        App gear = world.Run("wait 1;show;back", "--platform", "GearVR");
-        App cardboard = world.Run("wait 1;click CardboardToggle;show;click CardboardNo;wait 0.3;show;click CardboardYes;wait 0.3;show");
+        App gear = world.Run("wait 3;show;back", "--platform", "GearVR");
+        App cardboard = world.Run("wait 3;click CardboardToggle;show;click CardboardNo;wait 0.3;show;click CardboardYes;wait 0.3;show");
 
         Assert.Contains("off=GvrHead", gear.Shows[0]["Head"]);
         Assert.Contains("off=GvrViewer", gear.Shows[0]["GvrViewer"]);
@@ -125,7 +125,7 @@ public class AppTests
     {
         using var world = new World();
         world.Standard();
-        App app = world.Run("wait 1;look 30 0;drag 100;wait 0.1;show;gaze buttonEvents;drag 100;show;click CardboardNo;wait 0.5;show");
+        App app = world.Run("wait 3;look 30 0;drag 100;wait 0.1;show;gaze buttonEvents;drag 100;show;click CardboardNo;wait 0.5;show");
 
         Assert.Contains("yaw=320", app.Shows[0]["Rig"]);
         Assert.Contains("yaw=320", app.Shows[1]["Rig"]);
@@ -137,7 +137,7 @@ public class AppTests
     {
         using var world = new World();
         world.Standard();
-        App app = world.Run("wait 1;show;key F;show;key F;show;pause;resume;click CardboardNo;wait 0.5;show");
+        App app = world.Run("wait 3;show;key F;show;key F;show;pause;resume;click CardboardNo;wait 0.5;show");
 
         Assert.Matches("text=\"\\d+ fps\"", app.Shows[0]["FPS"]);
         Assert.Contains("off=Text", app.Shows[1]["FPS"]);

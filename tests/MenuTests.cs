@@ -10,7 +10,7 @@ public class MenuTests
         using var world = new World();
         world.Standard();
         world.Write("Events/Party/Cake.mp4", World.Video(10), cache: true);
-        App app = world.Run("wait 1;show;click buttonEvents;click Sub0;click Tile0;click PlayDownload;wait 1.5;key Escape;wait 2;show");
+        App app = world.Run("wait 3;show;click buttonEvents;click Sub0;click Tile0;click PlayDownload;wait 1.5;key Escape;wait 2;show");
         Shown first = app.Shows[0], back = app.Shows[^1];
 
         Assert.NotNull(first["buttonShop"]);
@@ -28,7 +28,7 @@ public class MenuTests
         world.Standard();
         world.Write("PortfolioData.txt", world.Catalogue(1, 1, "Tours:City/Harbour@1;Old_Town/Fort@1;Three/A@1;Four/B@1;Five/C@1", "Events:Party/Cake@1", "Shop:Cars/Van@1", "Sale:Deals/Van@1"));
         world.Write("skin-Sale.jpg", "Sale skin");
-        App app = world.Run("wait 1;click Sub0;click Tile0;show;gaze buttonEvents;wait 2.6;show;click buttonSale;wait 0.5;show");
+        App app = world.Run("wait 3;click Sub0;click Tile0;show;gaze buttonEvents;wait 2.6;show;click buttonSale;wait 0.5;show");
         Shown tours = app.Shows[0], events = app.Shows[1], sale = app.Shows[2];
 
         Assert.Contains("\"Old Town\"", tours.After("Sub1", "Text"));
@@ -50,7 +50,7 @@ public class MenuTests
     {
         using var world = new World();
         world.Standard();
-        App app = world.Run("wait 1;click Forward;wait 0.5;click Forward;wait 0.5;show;click Forward;gaze Back;wait 2.5;click Back;wait 0.5;show;click Forward;wait 0.5;click Forward;wait 0.5;click buttonEvents;wait 0.5;show;click buttonTours;wait 0.5;show");
+        App app = world.Run("wait 3;click Forward;wait 0.5;click Forward;wait 0.5;show;click Forward;gaze Back;wait 2.5;click Back;wait 0.5;show;click Forward;wait 0.5;click Forward;wait 0.5;click buttonEvents;wait 0.5;show;click buttonTours;wait 0.5;show");
         Shown end = app.Shows[0], start = app.Shows[1];
 
         Assert.Equal(start.X("SubStrip") - 1.82f, end.X("SubStrip"), 2);
@@ -76,7 +76,7 @@ public class MenuTests
         world.Standard();
         world.Write("Bay360.jpg", "served");
         string cached = world.Write("Tours/City/Bay360.jpg", "cached", cache: true);
-        App app = world.Run("wait 1;gaze Sub0;wait 2.6;show;click Sub1;wait 0.2;show");
+        App app = world.Run("wait 3;gaze Sub0;wait 2.6;show;click Sub1;wait 0.2;show");
         Shown city = app.Shows[0], old = app.Shows[1];
 
         Assert.Contains("button=Pressed", city["Sub0"]);
@@ -96,7 +96,7 @@ public class MenuTests
         using var world = new World();
         world.Standard();
         world.Write("Tours/City/Bay360.mp4", World.Video(10), cache: true);
-        App app = world.Run("wait 1;click Sub0;gaze Tile0;wait 2.6;show;click Tile1;show");
+        App app = world.Run("wait 3;click Sub0;gaze Tile0;wait 2.6;show;click Tile1;show");
         Shown fresh = app.Shows[0], cached = app.Shows[1];
 
         Assert.Equal(fresh.X("Tile0"), fresh.X("ActionMenu"), 2);

@@ -16,7 +16,7 @@ public class RulesTests
         using var world = new World();
         world.Standard();
         world.Huge("Harbour.mp4");
-        App app = world.Run("wait 1;click Sub0;click Tile0;click PlayDownload;wait 0.1;click buttonEvents;click Sub1;click Tile1;wait 0.5;show;click Close");
+        App app = world.Run("wait 3;click Sub0;click Tile0;click PlayDownload;wait 0.1;click buttonEvents;click Sub1;click Tile1;wait 0.5;show;click Close");
         Shown shown = app.Shows[0];
 
         Assert.Contains("text=\"Downloading\"", shown["Status"]);
@@ -32,7 +32,7 @@ public class RulesTests
         using var world = new World();
         world.Standard();
         world.Write("Harbour.jpg", "Failure: no thumbnail");
-        App app = world.Run("wait 1;click Sub0;wait 0.5;show");
+        App app = world.Run("wait 3;click Sub0;wait 0.5;show");
 
         Assert.False(File.Exists(Path.Combine(world.Cache, "Tours/City/Harbour.jpg")));
         Assert.False(File.Exists(Path.Combine(world.Cache, "Tours/City/Bay360.jpg")));
@@ -48,7 +48,7 @@ public class RulesTests
         world.Write("Escape.jpg", "thumbnail");
         world.Write("skin-../Out.jpg", "skin");
         world.Write("skin-Tours.jpg", "skin");
-        App app = world.Run("wait 1;click Sub0;click Tile0;click PlayDownload;wait 1;show");
+        App app = world.Run("wait 3;click Sub0;click Tile0;click PlayDownload;wait 1;show");
 
         Assert.Contains("\"../../../Escape\"", app.Shows[0].After("Tile0", "Label"));
         Assert.Equal(new[] { "cache" }, Directory.GetFileSystemEntries(Path.GetDirectoryName(world.Cache)).Select(Path.GetFileName));
@@ -96,7 +96,7 @@ public class RulesTests
         using var world = new World();
         world.Standard();
         world.Write("Tours/City/Bay360.mp4", World.Video(30), cache: true);
-        App app = world.Run("wait 1;click Sub0;click Tile1;click PlayDownload;wait 1.5;look -35 100;wait 0.1;show;look -35 10;wait 0.1;show;look -35 300;wait 0.1;show;"
+        App app = world.Run("wait 3;click Sub0;click Tile1;click PlayDownload;wait 1.5;look -35 100;wait 0.1;show;look -35 10;wait 0.1;show;look -35 300;wait 0.1;show;"
             + "look -61 0;wait 0.1;show;look -40 0;wait 0.1;show;look -11 0;wait 0.1;show;look -0.5 0;wait 0.1;show");
 
         Assert.Contains("yaw=70", app.Shows[0]["VideoMenu"]);

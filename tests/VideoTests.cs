@@ -10,7 +10,7 @@ public class VideoTests
         world.Standard();
         world.Write("Tours/City/Harbour.mp4", World.Video(10), cache: true);
         world.Write("Tours/City/Bay360.mp4", World.Video(10), cache: true);
-        App app = world.Run("wait 1;click Sub0;click Tile1;click PlayDownload;wait 1.5;show;key Escape;wait 2;click Tile0;click PlayDownload;wait 1.5;show;wait 11;show");
+        App app = world.Run("wait 3;click Sub0;click Tile1;click PlayDownload;wait 1.5;show;key Escape;wait 2;click Tile0;click PlayDownload;wait 1.5;show;wait 11;show");
         Shown sphere = app.Shows[0], flat = app.Shows[1], ended = app.Shows[2];
 
         Assert.Equal("360Video", sphere.Scene);
@@ -28,7 +28,7 @@ public class VideoTests
         using var world = new World();
         world.Standard();
         world.Write("Tours/City/Bay360.mp4", World.Video(10), cache: true);
-        App app = world.Run("wait 1;click Sub0;click Tile1;click PlayDownload;wait 1.5;show;look -35 0;wait 0.1;show;"
+        App app = world.Run("wait 3;click Sub0;click Tile1;click PlayDownload;wait 1.5;show;look -35 0;wait 0.1;show;"
             + "click Open;click PlayPause;click Audio;wait 0.6;show;click Restart;wait 1;show;click End;wait 1.5;show");
         Shown ahead = app.Shows[0], up = app.Shows[1], paused = app.Shows[2], restarted = app.Shows[3], main = app.Shows[4];
 

@@ -74,7 +74,8 @@ public sealed class World : IDisposable
     /// <summary>Starts the example on this world; commands are separated by ';'.</summary>
     public App Start(params string[] settings) => new App(this, settings);
 
-    /// <summary>Runs the example through the commands and returns what it printed.</summary>
+    /// <summary>Runs the example through the commands and returns what it printed. Scripts begin with
+    /// wait 3: a fresh process's first catalogue fetch can take over a second on a busy machine.</summary>
     public App Run(string commands, params string[] settings)
     {
         App app = Start(settings);
