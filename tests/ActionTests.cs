@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-/// <summary>Jobs 9 to 12: download, close, delete and the loop setting in the action menu.</summary>
+/// <summary>Download, close, delete and the loop setting in the action menu.</summary>
 public class ActionTests
 {
     [Fact]

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using VRStandardAssets.Utils;
 using Xunit;
 
-/// <summary>Jobs 15 to 21: cache clearing, the offline warning, fades, gaze, platforms, dragging and the VR utilities.</summary>
+/// <summary>Cache clearing, the offline warning, fades, gaze, platforms, dragging and the VR utilities.</summary>
 public class AppTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1, 2, 3 and 22: the catalogue, its updates and the category skins, through AppData and DownloadManager.</summary>
+/// <summary>The catalogue, its updates and the category skins, through AppData and DownloadManager.</summary>
 public class CatalogueTests
 {
     [Fact]

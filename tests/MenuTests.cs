@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-/// <summary>Jobs 4 to 8: the category rows, scrolling, subcategories and tiles, driven through the example.</summary>
+/// <summary>The category rows, scrolling, subcategories and tiles, driven through the example.</summary>
 public class MenuTests
 {
     [Fact]

@@ -7,7 +7,7 @@ using System.Security.Cryptography.X509Certificates;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules and error paths the jobs rest on.</summary>
+/// <summary>The rules and error paths the app rests on.</summary>
 public class RulesTests
 {
     [Fact]

@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Jobs 13 and 14: playing a cached video and its playback menu.</summary>
+/// <summary>Playing a cached video and its playback menu.</summary>
 public class VideoTests
 {
     [Fact]
