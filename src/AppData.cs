@@ -121,8 +121,7 @@ public class AppData : MonoBehaviour
     { 
         // Needs all three selections set. Example: localPath + "Cat/Sub/Intro.mp4", the same
         // layout UpdatedData deletes from.
-        var path = localPath + selectedCategory.primaryCategoryName + "/" + selectedSubCategory.subCategoryName + "/" + selectedContent.videoName + ".mp4";
-        return path; 
+        return localPath + selectedCategory.primaryCategoryName + "/" + selectedSubCategory.subCategoryName + "/" + selectedContent.videoName + ".mp4";
     }
 
     void Awake() 

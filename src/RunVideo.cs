@@ -21,12 +21,11 @@ public class RunVideo : MonoBehaviour
             // For 360 video the screen is scaled by -15 on every axis and rotated (0, -90, 180),
             // which inverts it so the video is seen from inside.
             screen.transform.localScale = new Vector3(-15, -15, -15);
-            Vector3 fixRot = new Vector3(0, -90, 180);
-            fix = Quaternion.Euler(fixRot);
+            fix = Quaternion.Euler(new Vector3(0, -90, 180));
             screen.transform.localRotation = fix;
         }
         vid = this.gameObject.AddComponent<MediaPlayerCtrl>();
-        vid.m_TargetMaterial = new GameObject[] { (screen as GameObject) };
+        vid.m_TargetMaterial = new GameObject[] { screen };
         if (AppData.Instance.selectedContent != null)
         {
             vid.m_strFileName = "file://" + AppData.Instance.ContentPath();

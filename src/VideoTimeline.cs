@@ -65,7 +65,7 @@ public class VideoTimeline : MonoBehaviour {
 		if (video.GetCurrentState () == MediaPlayerCtrl.MEDIAPLAYER_STATE.PLAYING) {
 			// The marker's x runs from 0 to 1000 over the video. For example, 30,000 ms of 120,000
 			// ms gives 250.
-			markerPosition = (float)video.GetSeekPosition() / (float)video.GetDuration() * 1000;
+			markerPosition = (float)video.GetSeekPosition() / video.GetDuration() * 1000;
 
 			timeLineMarker.anchoredPosition = new Vector2(markerPosition, 0);
 			
