@@ -12,10 +12,10 @@ public class FadeTransition : MonoBehaviour {
 		// Starts fully black so the new scene is hidden until the fade-in.
 		fadeScreen.material.SetColor ("_Color", new Color (0, 0, 0, 1));
 		// Holds black for 0.67 s before the 2 s fade to clear.
-		Invoke ("WaitOneSecond", 0.67f);
+		Invoke ("StartFadeIn", 0.67f);
 	}
 
-	private void WaitOneSecond () {
+	private void StartFadeIn () {
 		StartCoroutine (FadeIn ());
 	}
 

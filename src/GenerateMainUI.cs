@@ -137,8 +137,8 @@ public class GenerateMainUI : MonoBehaviour {
 
 		layoutGroupTrans.parent.GetComponent<RectTransform> ().sizeDelta = new Vector2 (holderWidth, 30);
 
-		float holderWidth1 = 91 * buttonCount + 89;
-		layoutGroupTrans.parent.parent.GetComponent<RectTransform> ().sizeDelta = new Vector3 (holderWidth1, 32, 0);
+		float frameWidth = 91 * buttonCount + 89;
+		layoutGroupTrans.parent.parent.GetComponent<RectTransform> ().sizeDelta = new Vector3 (frameWidth, 32, 0);
 
 		// The inner strip spans all subcategories so it can scroll past the visible four.
 		float innerHolder = 91 * subCategories.Length;

@@ -68,8 +68,8 @@ public class ScrollCategories : MonoBehaviour {
 		float viewWidth = scrollGroup.parent.GetComponent<RectTransform> ().rect.width;
 		float spacing = scrollGroup.gameObject.GetComponent<HorizontalLayoutGroup>().spacing;
 		float rectWidth = scrollGroup.transform.GetChild (0).GetComponent<RectTransform> ().rect.width;
-		float transformChildCount = GetActiveChildCount (scrollGroup.transform);
-		float fullSpacing = (spacing + rectWidth) * transformChildCount;
+		float activeChildCount = GetActiveChildCount (scrollGroup.transform);
+		float fullSpacing = (spacing + rectWidth) * activeChildCount;
 		
 		// A newly set row starts at its left edge.
 		scrollGroup.localPosition =	new Vector3(0, scrollGroup.localPosition.y, scrollGroup.localPosition.z);

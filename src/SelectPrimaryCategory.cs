@@ -77,10 +77,10 @@ public class SelectPrimaryCategory : MonoBehaviour {
 			//find the secondary button that holds the active color.
 			if (AppData.Instance.selectedSubCategory != null) {              //if statement to ignore first button instance
 				// Uses the old selectedCategory, so this must run before it is replaced below.
-				int categoryIndexS = System.Array.IndexOf (AppData.Instance.selectedCategory.subCategories, AppData.Instance.selectedSubCategory);
-				generateMainUI.secondaryButtons[categoryIndexS].GetComponent<SelectSecondaryCategory>().wasClicked = false; //resets the click state
-				generateMainUI.secondaryButtons[categoryIndexS].GetComponent<SelectSecondaryCategory>().HandleOnOut (); //returns state to default
-				generateMainUI.secondaryButtons[categoryIndexS].GetComponent<SelectSecondaryCategory>().thisButton.OnDeselect (new BaseEventData(null)); //returns state to default
+				int subCategoryIndex = System.Array.IndexOf (AppData.Instance.selectedCategory.subCategories, AppData.Instance.selectedSubCategory);
+				generateMainUI.secondaryButtons[subCategoryIndex].GetComponent<SelectSecondaryCategory>().wasClicked = false; //resets the click state
+				generateMainUI.secondaryButtons[subCategoryIndex].GetComponent<SelectSecondaryCategory>().HandleOnOut (); //returns state to default
+				generateMainUI.secondaryButtons[subCategoryIndex].GetComponent<SelectSecondaryCategory>().thisButton.OnDeselect (new BaseEventData(null)); //returns state to default
 			}
 
 
